@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// Spins a weapon copy and gives it to a Player whose Equipment accepts it.
+/// </summary>
+public class WeaponPickup : MonoBehaviour
+{
+    public GameObject weapon;
+    float rotCounter;
+    public bool readyPickup = true;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // The field now holds the spawned child, which is what SetWeapon receives.
+        weapon = (GameObject)Instantiate(weapon, this.transform);
+        weapon.transform.localPosition = Vector3.zero;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        transform.rotation = Quaternion.Euler(new Vector3(0, rotCounter, 0));
+        rotCounter++;
+
+        if (rotCounter >= 360)
+        {
+            rotCounter -= 360;
+        }
+    }
+
+
+    private void OnTriggerEnter(Collider col)
+    {
+        if (col.gameObject.tag == "Player" && readyPickup)
+        {
+            if (col.gameObject.GetComponent<Equipment>() != null)
+            {
+                // The pickup is removed only when SetWeapon returns true.
+                if (col.gameObject.GetComponent<Equipment>().SetWeapon(weapon))
+                {
+                    Destroy(this.gameObject);
+                }
+            }
+        }
+    }
+
+    private void OnTriggerExit(Collider col)
+    {
+        if (col.gameObject.tag == "Player")
+        {
+            readyPickup = true;
+        }
+    }
+}
