@@ -58,7 +58,7 @@ namespace UnityEngine
             Vector3 axis = Cross(a, b);
             if (axis.magnitude < 1e-5f)
             {
-                axis = Math.Abs(a.y) < 0.99f ? Cross(a, up) : Cross(a, right);
+                axis = Math.Abs(a.y) < 0.99f ? Cross(Cross(a, up), a) : Cross(a, right);
             }
             return Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * a * length;
         }

@@ -17,7 +17,9 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name;
+        string objectName;
+
+        public virtual string name { get => objectName; set => objectName = value; }
         internal bool destroyed;
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -201,6 +203,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
