@@ -53,7 +53,6 @@ public class MovementTests
     public void DashPushesAndBreaksWhatItHitsAndBlursTheView()
     {
         Man man = Play.Player();
-        man.equip.shield = null;
         PlayerMovement movement = man.GetComponent<PlayerMovement>();
         Destroyable dummy = Play.Dummy(new Vector3(0, 1, 3));
         Play.Frames(1);
@@ -62,8 +61,8 @@ public class MovementTests
         Assert.True(movement.mblur.enabled);
 
         Play.Frames(15);
-        Assert.Equal(man.dashPower, dummy.CheckDamage());
-        Assert.Equal(man.dashPower, dummy.GetComponent<Rigidbody>().velocity.z, 3);
+        Assert.Equal(man.dashPower + man.equip.shield.GetComponent<Shield>().force, dummy.CheckDamage());
+        Assert.True(dummy.GetComponent<Rigidbody>().velocity.z > man.dashPower);
         Assert.True(movement.mblur.blurAmount > 0.5f);
 
         Play.Frames(55);

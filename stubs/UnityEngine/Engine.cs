@@ -97,7 +97,10 @@ namespace UnityEngine
                     {
                         timers.Remove(t);
                     }
-                    t.due += t.repeat;
+                    else
+                    {
+                        t.due += t.repeat;
+                    }
                     t.action();
                 }
                 StartAll();

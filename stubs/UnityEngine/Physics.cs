@@ -62,7 +62,6 @@ namespace UnityEngine
     public class Collision
     {
         public Rigidbody rigidbody;
-        public Collider collider;
         public GameObject gameObject;
     }
 
@@ -212,7 +211,7 @@ namespace UnityEngine
         static void Tell(Collider self, Collider other, string message)
         {
             Rigidbody body = other.attachedRigidbody;
-            object argument = message == "OnCollisionEnter" ? new Collision { rigidbody = body, collider = other, gameObject = body != null ? body.gameObject : other.gameObject } : other;
+            object argument = message == "OnCollisionEnter" ? new Collision { rigidbody = body, gameObject = body != null ? body.gameObject : other.gameObject } : other;
             Engine.Send(self.gameObject, message, argument);
             Rigidbody own = self.attachedRigidbody;
             if (own != null && own.gameObject != self.gameObject)
