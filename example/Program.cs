@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,9 +13,8 @@ public class Stage
 {
     public const int groundLayer = 8, playerLayer = 9, enemyLayer = 10;
 
-    public GameObject player, enemy, pausecanvas;
+    public GameObject enemy, pausecanvas;
     public Text lifetxt, timetxt, guideTop, guideBottom;
-    public PASceneManager sceneManager;
 
     public static GameObject Part(string name, Vector3 position, Vector3 scale, Transform parent = null)
     {
@@ -189,10 +187,10 @@ public class Stage
     {
         Stage stage = new Stage();
         Ground(10, 10, 1);
-        stage.sceneManager = Part("SceneManager", Vector3.zero, Vector3.one).AddComponent<PASceneManager>();
-        stage.sceneManager.stageName = "Stage2";
+        PASceneManager scenes = Part("SceneManager", Vector3.zero, Vector3.one).AddComponent<PASceneManager>();
+        scenes.stageName = "Stage2";
         CheckPoint(new Vector3(0, 2, 0));
-        stage.player = Player(new Vector3(0, 2, 0), stage.sceneManager).gameObject;
+        Player(new Vector3(0, 2, 0), scenes);
         stage.enemy = Enemy(new Vector3(0, 2, 8)).gameObject;
         Water(new Vector3(12, -1, 2), new Vector3(4, 3, 14));
 
@@ -221,7 +219,7 @@ public class Stage
 
         GameObject finish = Part("Finish", new Vector3(0, 2, 9), new Vector3(3, 2, 1));
         Box(finish, true);
-        finish.AddComponent<FinishPoint>().sm = stage.sceneManager;
+        finish.AddComponent<FinishPoint>().sm = scenes;
         return stage;
     }
 
@@ -243,7 +241,7 @@ public class Stage
         }
         Destroyable preman = enemy ? enemy.GetComponent<Destroyable>() : null;
         body += $" | preman {(preman ? $"{enemy.transform.position} damage {preman.CheckDamage():F2}" : "broken")}";
-        return $"{body} | lives {lifetxt.text} time {timetxt.text} | guide \"{guideTop.text}\" \"{guideBottom.text}\" | {(pausecanvas && pausecanvas.activeSelf ? "paused" : "playing")} | scene {SceneManager.loadedScene ?? "Stage1"}";
+        return $"{body} | lives {lifetxt.text} time {timetxt.text} | guide \"{guideTop.text}\" \"{guideBottom.text}\" | {(pausecanvas && pausecanvas.activeSelf ? "paused" : "playing")} | scene {SceneManager.loadedScene}";
     }
 
     static string Held(GameObject item)
@@ -263,6 +261,7 @@ public static class Program
         Engine.Reset();
         Stage stage = Stage.Build();
         SceneManager.scenes["Stage1"] = () => stage = Stage.Build();
+        SceneManager.loadedScene = "Stage1";
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
