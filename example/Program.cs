@@ -70,14 +70,6 @@ public class Stage
         return Engine.Prefab(item);
     }
 
-    public static GameObject Pickup<T>(string name) where T : Component, new()
-    {
-        GameObject pickup = Part(name, Vector3.zero, Vector3.one);
-        Box(pickup, true);
-        pickup.AddComponent<T>();
-        return Engine.Prefab(pickup);
-    }
-
     /// <summary>
     /// A fighter: body, animator whose attack arms the weapon, Man with its checks, Equipment with
     /// a sword and a shield, Destroyable and sounds.
@@ -106,8 +98,8 @@ public class Stage
         man.equip.weaponSite = Part("WeaponSite", new Vector3(0.4f, 0, 0.6f), Vector3.one, body.transform).transform;
         man.equip.shield = Item<Shield>("Shield", new Vector3(0.8f, 0.8f, 0.2f));
         man.equip.shieldSite = Part("ShieldSite", new Vector3(-0.4f, 0, 0.6f), Vector3.one, body.transform).transform;
-        man.equip.weaponPickup = Pickup<WeaponPickup>("WeaponPickup");
-        man.equip.shieldPickup = Pickup<ShieldPickup>("ShieldPickup");
+        man.equip.weaponPickup = Item<WeaponPickup>("WeaponPickup", Vector3.one);
+        man.equip.shieldPickup = Item<ShieldPickup>("ShieldPickup", Vector3.one);
         man.equip.canDropWeapon = true;
         man.equip.canDropShield = true;
         body.AddComponent<Destroyable>().destroyParent = true;

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static List<Object> destroyQueue = new List<Object>();
         internal static List<Timer> timers = new List<Timer>();
         internal static double time;
-        static Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        static Dictionary<(Type, string, bool), (MethodInfo, bool)> methods = new Dictionary<(Type, string, bool), (MethodInfo, bool)>();
 
         internal class Timer
         {
@@ -161,18 +161,20 @@ namespace UnityEngine
         static bool Call(MonoBehaviour target, string method, object argument)
         {
             var key = (target.GetType(), method, argument != null);
-            if (!methods.TryGetValue(key, out MethodInfo m))
+            if (!methods.TryGetValue(key, out var found))
             {
                 var all = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.Name == method && x.GetParameters().Length <= 1);
-                m = methods[key] = all.OrderBy(x => x.GetParameters().Length == (argument != null ? 1 : 0) ? 0 : 1).FirstOrDefault();
+                MethodInfo best = all.OrderBy(x => x.GetParameters().Length == (argument != null ? 1 : 0) ? 0 : 1).FirstOrDefault();
+                found = methods[key] = (best, best?.GetParameters().Length == 1);
             }
+            (MethodInfo m, bool takesArgument) = found;
             if (m == null)
             {
                 return false;
             }
             try
             {
-                m.Invoke(target, m.GetParameters().Length == 1 ? new[] { argument } : null);
+                m.Invoke(target, takesArgument ? new[] { argument } : null);
             }
             catch (TargetInvocationException e)
             {

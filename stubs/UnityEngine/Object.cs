@@ -38,17 +38,18 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type) => Engine.objects.Where(o => !o.destroyed && o.activeInHierarchy && type.IsInstanceOfType(o)).ToArray();
 
+        static GameObject Owner(Object o) => o is GameObject g ? g : ((Component)o).gameObject;
+
         public static T Instantiate<T>(T original) where T : Object
         {
-            Transform source = original is GameObject g ? g.transform : ((Component)(Object)original).transform;
+            Transform source = Owner(original).transform;
             return Instantiate(original, source.position, source.rotation, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             T clone = Instantiate(original, Vector3.zero, Quaternion.identity, parent);
-            Transform source = original is GameObject g ? g.transform : ((Component)(Object)original).transform;
-            Transform made = clone is GameObject c ? c.transform : ((Component)(Object)clone).transform;
+            Transform source = Owner(original).transform, made = Owner(clone).transform;
             made.localPosition = source.localPosition;
             made.localRotation = source.localRotation;
             return clone;
@@ -62,7 +63,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            GameObject root = original is GameObject g ? g : ((Component)(Object)original).gameObject;
+            GameObject root = Owner(original);
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(root, map);
             foreach (var pair in map.ToList())

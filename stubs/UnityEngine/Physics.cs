@@ -94,9 +94,10 @@ namespace UnityEngine
             }
 
             var boxes = All<Collider>().Where(c => c.enabled).Select(c => new Box(c)).ToList();
+            var walls = boxes.Where(w => !w.collider.isTrigger && !Dynamic(w.body)).ToList();
             foreach (Box c in boxes.Where(c => !c.collider.isTrigger && Dynamic(c.body)))
             {
-                foreach (Box wall in boxes.Where(w => !w.collider.isTrigger && !Dynamic(w.body)))
+                foreach (Box wall in walls)
                 {
                     PushOut(c, wall);
                 }
