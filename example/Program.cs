@@ -71,8 +71,9 @@ public class Stage
     }
 
     /// <summary>
-    /// A fighter: body, animator whose attack arms the weapon, Man with its checks, Equipment with
-    /// a sword and a shield, Destroyable and sounds.
+    /// A fighter: body, animator whose attack draws the weapon back and swings it into what stands
+    /// in front as it arms it, Man with its checks, Equipment with a sword and a shield,
+    /// Destroyable and sounds.
     /// </summary>
     public static Man Fighter(string name, Vector3 position, int layer)
     {
@@ -83,6 +84,7 @@ public class Stage
         man.dashForce = 8;
         man.anim = body.AddComponent<Animator>();
         man.anim.events["attack"] = ("LateWeaponActivation", 0.1f);
+        man.anim.poses["attack"] = new System.Collections.Generic.List<(string, Vector3, float)> { ("WeaponSite", new Vector3(0.4f, 0, 0), 0), ("WeaponSite", new Vector3(0.4f, 0, 0.6f), 0.1f) };
         man.groundCheck = Part("GroundCheck", new Vector3(0, -0.25f, 0), Vector3.one, body.transform).transform;
         man.groundMask = 1 << groundLayer;
         man.climbCheck = Part("ClimbCheck", new Vector3(0, 0, 0.6f), Vector3.one, body.transform).transform;
@@ -123,6 +125,7 @@ public class Stage
         movement.man = man;
         movement.destroyable = man.GetComponent<Destroyable>();
         movement.destroyable.endurance = 10;
+        movement.destroyable.regen = 0.02f;
         GameObject camera = Part("Camera", Vector3.zero, Vector3.one);
         camera.AddComponent<CameraFollow>();
         movement.blur = camera.AddComponent<Blur>();

@@ -22,6 +22,8 @@ public class CharacterTests
         Play.Frames(80);
         Assert.True(ai.man.soundcaller.dash.isPlaying);
         Assert.True(ai.man.anim.GetBool("attack"));
+        Assert.InRange(Vector3.Distance(ai.transform.position, player.transform.position), 0.99f, 1.1f);
+        Assert.True(player.GetComponent<Destroyable>().CheckDamage() > 0);
     }
 
     [Fact]
@@ -32,7 +34,7 @@ public class CharacterTests
         ai.willFlee = true;
         ai.useShield = true;
         ai.wanderRange = 1;
-        Play.Frames(80);
+        Play.Frames(65);
         Assert.True(Facing(ai.transform, player.transform) < -0.99f);
         Assert.True(ai.transform.position.z > 4.5f);
         Assert.True(ai.man.anim.GetBool("shield"));
@@ -130,8 +132,14 @@ public class CharacterTests
         DragossBall ball = Ball(new Vector3(0, 3, 0)).GetComponent<DragossBall>();
         ball.lifetime = 0.1f;
         Destroyable dummy = Play.Dummy(new Vector3(2.5f, 1, 0));
+        GameObject wall = Stage.Part("Wall", new Vector3(0, 3, 1), Vector3.one);
+        Stage.Box(wall, false);
+        Destroyable against = wall.AddComponent<Destroyable>();
+        against.regen = 0;
+        against.endurance = 100;
         Play.Frames(1);
         Assert.True(ball.hitSound.hit.isPlaying);
+        Assert.Equal(10, against.CheckDamage());
         Play.Frames(5);
         Assert.InRange(Play.All<DragossBall>().Length - 1, 3, 5);
         Assert.True(ball.hitSound.death.isPlaying);
@@ -139,6 +147,7 @@ public class CharacterTests
         Assert.True(ball.transform.localScale.x >= 7.9f);
         Assert.Equal(75, ball.lite.range, 3);
         Assert.Equal(25, dummy.CheckDamage());
+        Assert.Equal(35, against.CheckDamage());
         Assert.True(dummy.GetComponent<Rigidbody>().velocity.x > 0);
         Play.Frames(400);
         Assert.Empty(Play.All<DragossBall>());

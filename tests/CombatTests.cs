@@ -7,16 +7,15 @@ public class CombatTests
     public void MeleeAttackArmsTheSwordFromTheAnimationThenDisarms()
     {
         Man man = Play.Player();
-        Destroyable dummy = Play.Dummy(new Vector3(0.4f, 1, 3));
+        Destroyable dummy = Play.Dummy(new Vector3(0.4f, 1, 1.2f));
         Play.Frames(1);
         Play.Frames(1, KeyCode.LeftControl);
         Assert.True(man.anim.GetBool("attack"));
         Assert.Equal(1, man.anim.GetFloat("attackspeed"));
         Assert.True(man.soundcaller.attack.isPlaying);
+        Assert.Equal(0, dummy.CheckDamage());
 
-        Play.Frames(5);
-        dummy.transform.position = new Vector3(0.4f, 1, 1.2f);
-        Play.Frames(1);
+        Play.Frames(6);
         Assert.Equal(3, dummy.CheckDamage());
         Play.Near(new Vector3(0, 0.6f, 3), dummy.GetComponent<Rigidbody>().velocity);
         Assert.True(dummy.GetComponent<HitSoundManager>().hit.isPlaying);
@@ -49,9 +48,13 @@ public class CombatTests
         Assert.Equal(gun.range / 2, shot.GetComponent<Ammo>().lifetime);
         Play.Near(new Vector3(0.4f, 1, 1.6f), shot.position);
         Play.Near(new Vector3(0, 0, gun.range), shot.GetComponent<Rigidbody>().velocity);
-        Play.Frames(20);
+        for (int frames = 0; frames < 20 && dummy.CheckDamage() == 0; frames++)
+        {
+            Play.Frames(1);
+        }
         Assert.Equal(2, dummy.CheckDamage());
-        Assert.Equal(2, dummy.GetComponent<Rigidbody>().velocity.z, 3);
+        float force = shot.GetComponent<Ammo>().force;
+        Play.Near(new Vector3(0, force / 5, force), dummy.GetComponent<Rigidbody>().velocity);
     }
 
     [Fact]

@@ -18,7 +18,8 @@ public class MovementTests
         Assert.Equal(2 * man.rotationSpeed, man.transform.eulerAngles.y, 2);
         Assert.False(man.anim.GetBool("walk"));
         Play.Frames(1);
-        Assert.Equal(walking.z * 0.95f * 0.95f, man.rbody.velocity.z, 3);
+        float friction = 0.6f * 9.81f * Engine.frameTime;
+        Assert.Equal((walking.z * 0.95f - friction) * 0.95f - friction, man.rbody.velocity.z, 3);
     }
 
     [Fact]
@@ -128,7 +129,7 @@ public class MovementTests
 
         movement.destroyable.Break(4);
         Play.Frames(1);
-        Assert.Equal(3.5f / movement.destroyable.endurance, movement.screeno.intensity, 4);
+        Assert.Equal((4 - movement.destroyable.regen) / movement.destroyable.endurance, movement.screeno.intensity, 4);
     }
 
     [Fact]

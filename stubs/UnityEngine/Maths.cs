@@ -39,7 +39,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Turns the direction of current toward target by at most maxRadiansDelta, and its length
-        /// toward target's by at most maxMagnitudeDelta.
+        /// toward target's by at most maxMagnitudeDelta; with a zero vector on either side it moves
+        /// straight toward target by at most maxMagnitudeDelta.
         /// </summary>
         public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
         {
@@ -47,7 +48,8 @@ namespace UnityEngine
             float length = from + Math.Clamp(to - from, -maxMagnitudeDelta, maxMagnitudeDelta);
             if (from < 1e-5f || to < 1e-5f)
             {
-                return target;
+                Vector3 way = target - current;
+                return way.magnitude <= maxMagnitudeDelta ? target : current + way.normalized * maxMagnitudeDelta;
             }
             Vector3 a = current / from, b = target / to;
             float angle = (float)Math.Acos(Math.Clamp(Dot(a, b), -1f, 1f));

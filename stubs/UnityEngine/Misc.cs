@@ -9,12 +9,14 @@ namespace UnityEngine
 {
     /// <summary>
     /// Keeps its parameters; an animation event sends a method to the animator's object a set
-    /// time after its trigger is set.
+    /// time after its trigger is set, and a timed pose moves a part, found by name below the
+    /// animator's object, to a local position a set time after it, as a clip's curves would.
     /// </summary>
     public class Animator : Behaviour
     {
         public float speed = 1;
         public Dictionary<string, (string method, float time)> events = new Dictionary<string, (string, float)>();
+        public Dictionary<string, List<(string part, Vector3 position, float time)>> poses = new Dictionary<string, List<(string, Vector3, float)>>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void SetBool(string name, bool value) => parameters[name] = value;
@@ -25,10 +27,34 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             parameters[name] = true;
+            if (poses.TryGetValue(name, out var moves))
+            {
+                foreach (var (part, position, time) in moves)
+                {
+                    Engine.Schedule(this, name, time, -1, () => Pose(transform, part, position));
+                }
+            }
             if (events.TryGetValue(name, out var e))
             {
                 Engine.Schedule(this, name, e.time, -1, () => gameObject.SendMessage(e.method, SendMessageOptions.DontRequireReceiver));
             }
+        }
+
+        static bool Pose(Transform t, string part, Vector3 position)
+        {
+            if (t.name == part)
+            {
+                t.localPosition = position;
+                return true;
+            }
+            foreach (Transform child in t)
+            {
+                if (Pose(child, part, position))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 

@@ -1,7 +1,7 @@
 // A stand-in for the Unity engine, written for this project: plain physics. Bodies move by their
 // velocity with gravity; a collider is the box of its object's world scale around its position;
-// boxes that touch overlap, which starts trigger and collision messages, and a moving body is
-// pushed out of static ones.
+// boxes that touch overlap, which starts trigger and collision messages; a moving body is pushed
+// out of static ones and apart from other moving ones, and slows by friction where it rests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,8 +68,8 @@ namespace UnityEngine
     public static class Physics
     {
         public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
-        const float touch = 1e-3f;
-        internal static Dictionary<(int, int), (Collider, Collider)> contacts = new Dictionary<(int, int), (Collider, Collider)>();
+        const float touch = 1e-3f, friction = 0.6f;
+        internal static Dictionary<(int, int), (Collider, Collider, bool trigger)> contacts = new Dictionary<(int, int), (Collider, Collider, bool)>();
 
         static IEnumerable<T> All<T>() where T : Component => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).Where(c => !c.destroyed);
 
@@ -95,15 +95,36 @@ namespace UnityEngine
 
             var boxes = All<Collider>().Where(c => c.enabled).Select(c => new Box(c)).ToList();
             var walls = boxes.Where(w => !w.collider.isTrigger && !Dynamic(w.body)).ToList();
-            foreach (Box c in boxes.Where(c => !c.collider.isTrigger && Dynamic(c.body)))
+            var solids = boxes.Where(c => !c.collider.isTrigger && Dynamic(c.body)).ToList();
+            var resting = new HashSet<Rigidbody>();
+            for (int i = 0; i < solids.Count; i++)
+            {
+                for (int j = i + 1; j < solids.Count; j++)
+                {
+                    if (solids[i].body != solids[j].body)
+                    {
+                        Separate(solids[i], solids[j], resting);
+                    }
+                }
+            }
+            foreach (Box c in solids)
             {
                 foreach (Box wall in walls)
                 {
-                    PushOut(c, wall);
+                    Separate(c, wall, resting);
+                }
+            }
+            foreach (Rigidbody body in resting)
+            {
+                Vector3 v = body.velocity;
+                float speed = (float)Math.Sqrt(v.x * v.x + v.z * v.z), slowed = Math.Max(0, speed - friction * -gravity.y * step);
+                if (speed > 0)
+                {
+                    body.velocity = new Vector3(v.x * slowed / speed, v.y, v.z * slowed / speed);
                 }
             }
 
-            var now = new Dictionary<(int, int), (Collider, Collider)>();
+            var now = new Dictionary<(int, int), (Collider, Collider, bool trigger)>();
             var movers = boxes.Where(c => c.collider.isTrigger || Dynamic(c.body)).ToList();
             foreach (Box a in movers)
             {
@@ -112,15 +133,14 @@ namespace UnityEngine
                     var key = (Math.Min(a.collider.id, b.collider.id), Math.Max(a.collider.id, b.collider.id));
                     if (a != b && Reported(a, b) && Touch(a, b, touch) && !now.ContainsKey(key))
                     {
-                        now[key] = (a.collider, b.collider);
+                        now[key] = (a.collider, b.collider, a.collider.isTrigger || b.collider.isTrigger);
                     }
                 }
             }
             foreach (var pair in now)
             {
-                (Collider a, Collider b) = pair.Value;
-                bool trigger = a.isTrigger || b.isTrigger;
-                if (!contacts.ContainsKey(pair.Key))
+                (Collider a, Collider b, bool trigger) = pair.Value;
+                if (!contacts.TryGetValue(pair.Key, out var before) || trigger && !before.trigger)
                 {
                     Contact(a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter");
                 }
@@ -131,8 +151,8 @@ namespace UnityEngine
             }
             foreach (var pair in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
             {
-                (Collider a, Collider b) = pair.Value;
-                if ((a.isTrigger || b.isTrigger) && a.live && b.live)
+                (Collider a, Collider b, bool trigger) = pair.Value;
+                if (trigger && a.live && b.live)
                 {
                     Contact(a, b, "OnTriggerExit");
                 }
@@ -183,20 +203,44 @@ namespace UnityEngine
             return a.min.x <= b.max.x + margin && b.min.x <= a.max.x + margin && a.min.y <= b.max.y + margin && b.min.y <= a.max.y + margin && a.min.z <= b.max.z + margin && b.min.z <= a.max.z + margin;
         }
 
-        static void PushOut(Box c, Box wall)
+        /// <summary>
+        /// Pushes a body out of a wall, or two bodies apart by their shares of mass, along the
+        /// shortest axis; a wall stops the body on that axis, two bodies that close take their
+        /// mass-weighted mean speed on it. A body pushed up rests on the other.
+        /// </summary>
+        static void Separate(Box c, Box other, HashSet<Rigidbody> resting)
         {
-            if (!Touch(c, wall, -1e-5f))
+            if (!Touch(c, other, -1e-5f))
             {
                 return;
             }
-            float[] depth = { Math.Min(c.max.x - wall.min.x, wall.max.x - c.min.x), Math.Min(c.max.y - wall.min.y, wall.max.y - c.min.y), Math.Min(c.max.z - wall.min.z, wall.max.z - c.min.z) };
+            float[] depth = { Math.Min(c.max.x - other.min.x, other.max.x - c.min.x), Math.Min(c.max.y - other.min.y, other.max.y - c.min.y), Math.Min(c.max.z - other.min.z, other.max.z - c.min.z) };
             int axis = Array.IndexOf(depth, depth.Min());
             Vector3 move = new Vector3(axis == 0 ? 1 : 0, axis == 1 ? 1 : 0, axis == 2 ? 1 : 0);
-            float side = Vector3.Dot(c.min + c.max - wall.min - wall.max, move) >= 0 ? 1 : -1;
-            c.body.transform.position += move * depth[axis] * side;
+            move *= Vector3.Dot(c.min + c.max - other.min - other.max, move) >= 0 ? 1 : -1;
+            bool wall = !Dynamic(other.body);
+            float share = wall ? 1 : other.body.mass / (c.body.mass + other.body.mass);
+            float speed = Vector3.Dot(c.body.velocity, move), otherSpeed = wall ? 0 : Vector3.Dot(other.body.velocity, move);
+            c.body.transform.position += move * depth[axis] * share;
             c.Measure();
-            Vector3 v = c.body.velocity;
-            c.body.velocity = new Vector3(axis == 0 ? 0 : v.x, axis == 1 ? 0 : v.y, axis == 2 ? 0 : v.z);
+            if (wall || speed < otherSpeed)
+            {
+                float mean = speed * (1 - share) + otherSpeed * share;
+                c.body.velocity += move * (mean - speed);
+                if (!wall)
+                {
+                    other.body.velocity += move * (mean - otherSpeed);
+                }
+            }
+            if (!wall)
+            {
+                other.body.transform.position -= move * depth[axis] * (1 - share);
+                other.Measure();
+            }
+            if (axis == 1 && (move.y > 0 || !wall))
+            {
+                resting.Add(move.y > 0 ? c.body : other.body);
+            }
         }
 
         static void Contact(Collider a, Collider b, string message)
