@@ -84,7 +84,6 @@ public class Stage
         man.dashForce = 8;
         man.anim = body.AddComponent<Animator>();
         man.anim.events["attack"] = ("LateWeaponActivation", 0.1f);
-        man.anim.poses["attack"] = new System.Collections.Generic.List<(string, Vector3, float)> { ("WeaponSite", new Vector3(0.4f, 0, 0), 0), ("WeaponSite", new Vector3(0.4f, 0, 0.6f), 0.1f) };
         man.groundCheck = Part("GroundCheck", new Vector3(0, -0.25f, 0), Vector3.one, body.transform).transform;
         man.groundMask = 1 << groundLayer;
         man.climbCheck = Part("ClimbCheck", new Vector3(0, 0, 0.6f), Vector3.one, body.transform).transform;
@@ -98,6 +97,8 @@ public class Stage
         man.equip = body.AddComponent<Equipment>();
         man.equip.weapon = Item<Weapon>("Sword", new Vector3(0.2f, 0.2f, 0.6f));
         man.equip.weaponSite = Part("WeaponSite", new Vector3(0.4f, 0, 0.6f), Vector3.one, body.transform).transform;
+        Transform site = man.equip.weaponSite;
+        man.anim.poses["attack"] = new System.Collections.Generic.List<(string, Vector3, float)> { (site.name, new Vector3(site.localPosition.x, 0, 0), 0), (site.name, site.localPosition, man.anim.events["attack"].time) };
         man.equip.shield = Item<Shield>("Shield", new Vector3(0.8f, 0.8f, 0.2f));
         man.equip.shieldSite = Part("ShieldSite", new Vector3(-0.4f, 0, 0.6f), Vector3.one, body.transform).transform;
         man.equip.weaponPickup = Item<WeaponPickup>("WeaponPickup", Vector3.one);
