@@ -190,7 +190,8 @@ public class Man : MonoBehaviour
     }
     void FinishedJump()
     {   
-        if(isOnGround)
+        // Ground found while the body still rises is the ground it jumps from, not a landing.
+        if(isOnGround && rbody.velocity.y <= 0)
         {
             isJumping = false;
             // justJumped blocks another jump for 0.1 s after landing, so a held jump key does not

@@ -48,6 +48,14 @@ public class MovementTests
         Assert.False(man.soundcaller.jump.isPlaying);
         Play.Frames(1, KeyCode.Space);
         Assert.True(man.soundcaller.jump.isPlaying);
+
+        // A ground check that still touches the ground just after the jump is no landing.
+        man.groundCheck.localPosition = new Vector3(0, -0.45f, 0);
+        Play.Frames(100);
+        Play.Frames(1, KeyCode.Space);
+        man.soundcaller.jump.Stop();
+        Play.Frames(10, KeyCode.Space);
+        Assert.False(man.soundcaller.jump.isPlaying);
     }
 
     [Fact]
