@@ -184,9 +184,9 @@ public class PremanAI : MonoBehaviour
 
     void CheckTarget()
     {
-        // The search sphere is centred on this object, and a character on the targets layer can
-        // find itself.
-        Collider[] targetHits = Physics.OverlapSphere(transform.position, detectionRange, targets);
+        // The search sphere is centred on this object; its own colliders are left out, so a
+        // character on the targets layer does not find itself.
+        Collider[] targetHits = System.Array.FindAll(Physics.OverlapSphere(transform.position, detectionRange, targets), hit => hit.GetComponentInParent<PremanAI>() != this);
 
         if(targetHits.Length > 0)
         {

@@ -15,6 +15,8 @@ public class CharacterTests
         Man player = Play.Player();
         PremanAI ai = Stage.Enemy(new Vector3(3, 1, 4));
         ai.willDash = true;
+        // Its own layer among the targets: it still finds the player, not itself.
+        ai.targets |= 1 << Stage.enemyLayer;
         Play.Frames(20);
         Assert.True(Facing(ai.transform, player.transform) > 0.99f);
         Assert.True(Vector3.Distance(ai.transform.position, player.transform.position) < 4.5f);
