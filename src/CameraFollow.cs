@@ -47,9 +47,9 @@ public class CameraFollow : MonoBehaviour
  
     private void FindTarget()
     {
-        if (!target)
+        // While no object is tagged Player, the next poll looks again.
+        if (!target && GameObject.FindGameObjectWithTag("Player"))
         {
-            // Throws if no object is tagged Player, since transform is read from a null result.
             target = GameObject.FindGameObjectWithTag("Player").transform;
         }
     }

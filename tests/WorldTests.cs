@@ -104,8 +104,13 @@ public class WorldTests
     {
         Play.Fresh();
         CameraFollow follow = Stage.Part("Camera", Vector3.zero, Vector3.one).AddComponent<CameraFollow>();
-        Play.Frames(1);
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter printed = new System.IO.StringWriter();
+        System.Console.SetOut(printed);
+        Play.Frames(30);
+        System.Console.SetOut(console);
         Assert.True(follow.target == null);
+        Assert.Equal("", printed.ToString());
         Man man = Stage.Player(new Vector3(0, 1, 0), null);
         man.transform.rotation = Quaternion.Euler(0, 90, 0);
         Play.Frames(25);
