@@ -99,9 +99,10 @@ public class DragossAI : MonoBehaviour
     void DetectTarget()
     {
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, detectionRange, targets);
-        // With colliders found but all belonging to this object, target keeps its previous value.
+        // With colliders found but all belonging to this object, there is no target.
         if (hitColliders.Length > 0)
         {
+            target = null;
             for (int i = 0; i < hitColliders.Length; i++)
             {
                 // Picks the first collider that is not this object; its order is not by distance.

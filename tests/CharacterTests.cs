@@ -97,6 +97,8 @@ public class CharacterTests
     {
         Man player = Play.Player();
         DragossAI ai = Dragon(new Vector3(0, 4, -20));
+        ai.gameObject.layer = Stage.enemyLayer;
+        ai.targets |= 1 << Stage.enemyLayer;
         Play.Frames(1);
         Assert.True(ai.dragoss.anim.GetBool("flying"));
         Assert.False(ai.dragoss.rbody.useGravity);
@@ -112,6 +114,12 @@ public class CharacterTests
         Assert.True(ball.rbody.velocity.y > 0);
         Play.Frames(100);
         Assert.True(Play.All<DragossBall>().Length > 1);
+
+        // Only its own collider left in range: no target, so it stops chasing.
+        ai.detectionRange = 1;
+        Vector3 position = ai.transform.position;
+        Play.Frames(10);
+        Play.Near(position, ai.transform.position);
     }
 
     [Fact]
