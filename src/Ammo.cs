@@ -64,8 +64,8 @@ public class Ammo : MonoBehaviour
                 }
                 // Knockback points from projectile to target on the ground plane, e.g. force 2
                 // with dx 1 and dz 1 gives 1 on each axis plus 0.4 upward.
-                float xF = (xDir / totalDir) * xSign * directForce;
-                float zF = (zDir / totalDir) * zSign * directForce;
+                float xF = totalDir > 0 ? (xDir / totalDir) * xSign * directForce : 0;
+                float zF = totalDir > 0 ? (zDir / totalDir) * zSign * directForce : 0;
                 collision.rigidbody.AddForce(xF, directForce / 5, zF, ForceMode.Impulse);
                 if (collision.gameObject.GetComponent<HitSoundManager>() != null)
                 {

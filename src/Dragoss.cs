@@ -75,9 +75,7 @@ public class Dragoss : MonoBehaviour
     {
         print(neck.transform);
         Vector3 dir = target.position - neck.transform.position;
-        // The neck turns at a third of the head speed and uses headRotationSpeed, not
-        // neckRotationSpeed.
-        float step = headRotationSpeed/3 * Time.deltaTime;
+        float step = neckRotationSpeed * Time.deltaTime;
         Vector3 newRotation = Vector3.RotateTowards(neck.transform.forward, dir, step, 0.0f);
         neck.transform.rotation = Quaternion.LookRotation(newRotation);
     }

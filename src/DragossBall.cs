@@ -133,7 +133,7 @@ public class DragossBall : MonoBehaviour
             float zDir = Mathf.Abs(zPos - zTarget);
 
             // The horizontal direction is split by the share of each axis, e.g. dx 3 and dz 1
-            // gives 7.5 and 2.5 with a force of 10; both zero gives NaN.
+            // gives 7.5 and 2.5 with a force of 10; both zero gives no sideways push.
             float totalDir = xDir + zDir;
 
             float xSign = 1;
@@ -147,8 +147,8 @@ public class DragossBall : MonoBehaviour
             {
                 zSign = -1;
             }
-            float xF = (xDir / totalDir) * xSign * 10;
-            float zF = (zDir / totalDir) * zSign * 10;
+            float xF = totalDir > 0 ? (xDir / totalDir) * xSign * 10 : 0;
+            float zF = totalDir > 0 ? (zDir / totalDir) * zSign * 10 : 0;
             collision.rigidbody.AddForce(xF, 5, zF, ForceMode.Impulse);
         }
 

@@ -43,7 +43,10 @@ public class Man : MonoBehaviour
         // Animation speed is scaled against a base speed of 3, so speed 3 plays at normal rate and
         // speed 6 plays twice as fast.
         anim.speed = realspeed / 3;
-        soundcaller.speed = realspeed;
+        if (soundcaller != null)
+        {
+            soundcaller.speed = realspeed;
+        }
     }
 
     private void FixedUpdate()
@@ -417,9 +420,9 @@ public class Man : MonoBehaviour
                     zdir = -1;
                 }
                 // The push is split by each axis's share of the Manhattan distance; offsets of 3
-                // and 1 put 75% of force on x and 25% on z. Identical x and z give 0/0.
-                xforce = (distanceX / totalDistance) * xdir * force;
-                zforce = (distanceZ / totalDistance) * zdir * force;
+                // and 1 put 75% of force on x and 25% on z. Identical x and z give no sideways push.
+                xforce = totalDistance > 0 ? (distanceX / totalDistance) * xdir * force : 0;
+                zforce = totalDistance > 0 ? (distanceZ / totalDistance) * zdir * force : 0;
                 
 
 

@@ -61,9 +61,9 @@ public class Shield : MonoBehaviour
                     zdir = -1;
                 }
                 // Direction is split by the Manhattan share of each axis; a target at the same x
-                // and z gives 0/0.
-                xforce = (distanceX / totalDistance) * xdir * force;
-                zforce = (distanceZ / totalDistance) * zdir * force;
+                // and z gives no sideways push.
+                xforce = totalDistance > 0 ? (distanceX / totalDistance) * xdir * force : 0;
+                zforce = totalDistance > 0 ? (distanceZ / totalDistance) * zdir * force : 0;
 
 
 

@@ -36,9 +36,8 @@ public class WaterDoom : MonoBehaviour
 
     private void OnTriggerEnter(Collider col)
     {
-        // Assumes every collider entering has a Rigidbody; attachedRigidbody is null otherwise and
-        // this throws.
-        if(col.attachedRigidbody.gameObject.GetComponent<HitSoundManager>() != null)
+        // A collider without a Rigidbody has no body to play the splash on.
+        if(col.attachedRigidbody && col.attachedRigidbody.gameObject.GetComponent<HitSoundManager>() != null)
         {
             col.attachedRigidbody.gameObject.GetComponent<HitSoundManager>().PlayDeathAlternative();
         }

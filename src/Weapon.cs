@@ -90,8 +90,8 @@ public class Weapon : MonoBehaviour
                 }
                 // The push is split by the Manhattan share of each axis; offsets of 2 and 2 give
                 // half the force on each.
-                xforce = (distanceX / totalDistance) * xdir * force;
-                zforce = (distanceZ / totalDistance) * zdir * force;
+                xforce = totalDistance > 0 ? (distanceX / totalDistance) * xdir * force : 0;
+                zforce = totalDistance > 0 ? (distanceZ / totalDistance) * zdir * force : 0;
                 
                 collision.attachedRigidbody.AddForce(xforce, force / 5, zforce, ForceMode.Impulse);
 
