@@ -14,7 +14,7 @@ public class Pickup : MonoBehaviour
     void Start()
     {
         // The prefab field is replaced by the spawned child, so later code sees the instance.
-        item = (GameObject)Instantiate(item, this.transform);
+        item = Instantiate(item, this.transform);
         item.transform.localPosition = Vector3.zero;
     }
 

@@ -13,7 +13,7 @@ public class ShieldPickup : MonoBehaviour
     void Start()
     {
         // The field now holds the spawned child, which is what SetShield receives.
-        shield = (GameObject)Instantiate(shield, this.transform);
+        shield = Instantiate(shield, this.transform);
         shield.transform.localPosition = Vector3.zero;
     }
 

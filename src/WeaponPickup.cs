@@ -13,7 +13,7 @@ public class WeaponPickup : MonoBehaviour
     void Start()
     {
         // The field now holds the spawned child, which is what SetWeapon receives.
-        weapon = (GameObject)Instantiate(weapon, this.transform);
+        weapon = Instantiate(weapon, this.transform);
         weapon.transform.localPosition = Vector3.zero;
     }
 
