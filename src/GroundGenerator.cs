@@ -27,7 +27,7 @@ public class GroundGenerator : MonoBehaviour
             {
                 for (int y = 0; y < height; y++)
                 {
-                    GameObject clone = Instantiate(block, new Vector3(x, y, z), Quaternion.identity, container.transform);
+                    Instantiate(block, new Vector3(x, y, z), Quaternion.identity, container.transform);
                 }
             }
         }
@@ -39,7 +39,7 @@ public class GroundGenerator : MonoBehaviour
             {
                 for (int y = height; y < height * 2; y++)
                 {
-                    GameObject clone = Instantiate(block, new Vector3(x, y, z), Quaternion.identity, container.transform);
+                    Instantiate(block, new Vector3(x, y, z), Quaternion.identity, container.transform);
                 }
             }
         }

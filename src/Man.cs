@@ -426,8 +426,6 @@ public class Man : MonoBehaviour
                 
 
 
-                Vector3 newscale = collision.gameObject.transform.localScale;
-                
                 // The lift is a fifth of the horizontal force.
                 collision.rigidbody.AddForce(xforce, force / 5, zforce, ForceMode.Impulse);
 

@@ -67,8 +67,6 @@ public class Shield : MonoBehaviour
 
 
 
-                Vector3 newscale = collision.attachedRigidbody.gameObject.transform.localScale;
-
                 // The upward push is a fifth of the force after resistance.
                 collision.attachedRigidbody.AddForce(xforce, force / 5, zforce, ForceMode.Impulse);
 
