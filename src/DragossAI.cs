@@ -34,9 +34,9 @@ public class DragossAI : MonoBehaviour
         flyingMode = false;
     }
 
-    void Shoot(float force)
+    void Shoot(float distance)
     {
-        dragoss.ShootDragossBall(force);
+        dragoss.ShootDragossBall(distance);
         shootCountdown = shootCooldown;
     }
 
